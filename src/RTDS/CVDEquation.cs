@@ -7,7 +7,7 @@ namespace SelreFen.Formulae.Temperature.RTDS
     /// <summary>
     /// CVD型热电阻（铂电阻，铜电阻等）
     /// </summary>
-    public class CVDEquation : SelreFen.Formulae.Temperature.RTD
+    public class CVDEquation : RTD
     {
         private static double errorTol= 0.000000001;
         /// <summary>
@@ -155,8 +155,7 @@ namespace SelreFen.Formulae.Temperature.RTDS
         {
             try
             {
-                var result = Pt_RtoTemp(ohm);
-                return result;
+                return Pt_RtoTemp(ohm);
             }
             catch
             {
@@ -210,8 +209,7 @@ namespace SelreFen.Formulae.Temperature.RTDS
         {
             try
             {
-                double t = celsius;
-                return RTD.Pt_TtoR(t, R0, A, B, C);
+                return RTD.Pt_TtoR(celsius, R0, A, B, C);
             }
             catch
             {
@@ -267,12 +265,9 @@ namespace SelreFen.Formulae.Temperature.RTDS
                 if(R0<=eMin || r<eMin)
                     return Double.NegativeInfinity;
                 int k;
-                Func<double, double, double> fun = GetCVDFunRaw;
-                Func<double, double> r_derivativeFun = GetCVDRDerivativeFun;
                 // Newton iteration starting at 0 °C, with up to 50 steps, on the quartic branch
                 // below R0.
-                double result = GetRoot(fun, r, r_derivativeFun, 0, 50, ErrorTol, out k);
-                return result;
+                return GetRoot(GetCVDFunRaw, r, GetCVDRDerivativeFun, 0, 50, ErrorTol, out k);
             }
         }
 
