@@ -36,44 +36,41 @@ namespace SelreFen.Formulae.Temperature.TCS
             : base(id, sn, name, tc, sensorParam)
         {
             STCType = stcType;
-			// Only the first three entries of SensorParameter are used, in the dictionary's
-			// enumeration order; with fewer than three, a, b and c stay at 0 and the correction
-			// vanishes.
-			if(SensorParameter != null && SensorParameter.Keys.Count >= 3)
-			{
-			    var x0 = 0.0;
-			    var x1 = 0.0;
-			    var x2 = 0.0;
-			    var xList = SensorParameter.Keys.ToList();
-			        x0 = SensorParameter[xList[0]] - BaseTC.ConvertToElectrical(xList[0]);
-			        x1 = SensorParameter[xList[1]] - BaseTC.ConvertToElectrical(xList[1]);
-			        x2 = SensorParameter[xList[2]] - BaseTC.ConvertToElectrical(xList[2]);
-			        // Each row is {1, t, t²} for one calibration point, so solving this system
-			        // gives a, b, c with a + b·t + c·t² equal to the measured minus reference EMF
-			        // at that point.
-			        var coffeMat = new[,]{
-			                                    { 1.0, 0.0, 0.0 },
-			                                    { 1.0, 0.0, 0.0 },
-			                                    { 1.0, 0.0, 0.0 }
-			                                };
-			        coffeMat[0, 1] = xList[0];
-			        coffeMat[0, 2] = xList[0] * xList[0];
-			        coffeMat[1, 1] = xList[1];
-			        coffeMat[1, 2] = xList[1] * xList[1];
-			        coffeMat[2, 1] = xList[2];
-			        coffeMat[2, 2] = xList[2] * xList[2];
-			        var coffeMat2 = new[,] { { x0 }, { x1 }, { x2 } };
-			        double[] results;
-			        var isSucessCalc = Matrix.GaussEliminationMethod(coffeMat, coffeMat2, 3, 3, out results);
-			        // If the elimination fails, a, b and c keep their previous values, which are 0
-			        // when built through this constructor.
-			        if (isSucessCalc && results != null && results.Length >= 3)
-			        {
-			            a = results[0];
-			            b = results[1];
-			            c = results[2];
-			        }
-			}
+            // Only the first three entries of SensorParameter are used, in the dictionary's
+            // enumeration order; with fewer than three, a, b and c stay at 0 and the correction
+            // vanishes.
+            if(SensorParameter != null && SensorParameter.Keys.Count >= 3)
+            {
+                var xList = SensorParameter.Keys.ToList();
+                var x0 = SensorParameter[xList[0]] - BaseTC.ConvertToElectrical(xList[0]);
+                var x1 = SensorParameter[xList[1]] - BaseTC.ConvertToElectrical(xList[1]);
+                var x2 = SensorParameter[xList[2]] - BaseTC.ConvertToElectrical(xList[2]);
+                // Each row is {1, t, t²} for one calibration point, so solving this system
+                // gives a, b, c with a + b·t + c·t² equal to the measured minus reference EMF
+                // at that point.
+                var coeffMat = new[,]{
+                                            { 1.0, 0.0, 0.0 },
+                                            { 1.0, 0.0, 0.0 },
+                                            { 1.0, 0.0, 0.0 }
+                                        };
+                coeffMat[0, 1] = xList[0];
+                coeffMat[0, 2] = xList[0] * xList[0];
+                coeffMat[1, 1] = xList[1];
+                coeffMat[1, 2] = xList[1] * xList[1];
+                coeffMat[2, 1] = xList[2];
+                coeffMat[2, 2] = xList[2] * xList[2];
+                var offsetMat = new[,] { { x0 }, { x1 }, { x2 } };
+                double[] results;
+                var isSuccess = Matrix.GaussEliminationMethod(coeffMat, offsetMat, 3, 3, out results);
+                // If the elimination fails, a, b and c keep their previous values, which are 0
+                // when built through this constructor.
+                if (isSuccess && results != null && results.Length >= 3)
+                {
+                    a = results[0];
+                    b = results[1];
+                    c = results[2];
+                }
+            }
         }
 
         /// <summary>
@@ -114,16 +111,14 @@ namespace SelreFen.Formulae.Temperature.TCS
         #region TtoE
         protected override double TtoEFunc(double celsius)
         {
-            // Despite the name, eMin holds the lowest temperature key and tForEmin the EMF stored
-            // for it.
-            var eMin = double.NaN;
-            var tForEmin = double.NaN;
+            var tMin = double.NaN;
+            var eForTMin = double.NaN;
             foreach (var kv in SensorParameter)
             {
-                if (double.IsNaN(eMin) || kv.Key < eMin)
+                if (double.IsNaN(tMin) || kv.Key < tMin)
                 {
-                    eMin = kv.Key;
-                    tForEmin = kv.Value;
+                    tMin = kv.Key;
+                    eForTMin = kv.Value;
                 }
             }
             if(celsius<0.0)
@@ -135,10 +130,10 @@ namespace SelreFen.Formulae.Temperature.TCS
                 // Between 0 °C and the lowest calibration temperature the correction is scaled
                 // linearly from zero at 0 °C to the full offset at that point, e.g. halfway there
                 // gives half the offset.
-                if(!double.IsNaN(eMin) && celsius<eMin && celsius >= 0.0)
+                if(!double.IsNaN(tMin) && celsius<tMin && celsius >= 0.0)
                 {
-                    var ePre = BaseTC.ConvertToElectrical(eMin);
-                    return BaseTC.ConvertToElectrical(celsius) + celsius * (tForEmin - ePre) / eMin;
+                    var ePre = BaseTC.ConvertToElectrical(tMin);
+                    return BaseTC.ConvertToElectrical(celsius) + celsius * (eForTMin - ePre) / tMin;
                 }else
                 {
                     return BaseTC.ConvertToElectrical(celsius) + a + b * celsius + c * celsius * celsius;
