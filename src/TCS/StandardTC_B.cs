@@ -93,7 +93,6 @@ namespace SelreFen.Formulae.Temperature.TCS
             double mv = Double.NaN;
             if (GEA != null && GEA.Length > 0)
             {
-                double x0 = 0.0;
                 double x2 = 0.0; //分步计算，每一步骤均为温度区间修正值
                 var xList = SensorParameter.Keys.ToArray();
                 for (int i = 0; i < xList.Length; i++)
@@ -110,9 +109,9 @@ namespace SelreFen.Formulae.Temperature.TCS
                             if (celsius <= xList[i] + 30 && celsius >= xList[i] - 300) x2 = GEA[i];
                             else
                             {
-                                // x0 is always 0 here, so below 23 °C the correction scales from
-                                // zero at 0 °C and above 23 °C from zero at 23 °C.
-                                if (celsius >= 23) x2 = (GEA[i] - x0) * ((celsius - 23) / (xList[i] - 23));
+                                // Below 23 °C the correction scales from zero at 0 °C, above 23 °C
+                                // from zero at 23 °C.
+                                if (celsius >= 23) x2 = GEA[i] * ((celsius - 23) / (xList[i] - 23));
                                 else x2 = GEA[i] * celsius / xList[i];
                             }
                         }
