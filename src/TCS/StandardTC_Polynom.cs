@@ -67,11 +67,11 @@ namespace SelreFen.Formulae.Temperature.TCS
         /// 参考电极
         /// </summary>
         public TC BaseTC { get; set; }
-        private bool _IsInversePolynomialEnabled = true;
+        private bool _isInversePolynomialEnabled = true;
         /// <summary>
         /// 是否启用逆多项式直接计算
         /// </summary>
-        public bool IsInversePolynomialEnabled { get { return _IsInversePolynomialEnabled; } set { _IsInversePolynomialEnabled = value; } }
+        public bool IsInversePolynomialEnabled { get { return _isInversePolynomialEnabled; } set { _isInversePolynomialEnabled = value; } }
         /// <summary>
         /// 构造函数
         /// </summary>
