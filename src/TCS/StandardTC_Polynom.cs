@@ -66,7 +66,7 @@ namespace SelreFen.Formulae.Temperature.TCS
         /// <summary>
         /// 参考电极
         /// </summary>
-        public TC BaseTC { get; set; }
+        public new TC BaseTC { get; set; }
         private bool _isInversePolynomialEnabled = true;
         /// <summary>
         /// 是否启用逆多项式直接计算
